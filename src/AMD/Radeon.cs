@@ -1,0 +1,74 @@
+using System;
+using Microsoft.Win32;
+
+namespace AMD
+{
+
+    class Radeon
+    {
+        /// <summary>
+        /// Private method to get Registry key.
+        /// </summary>
+        private static string GetKey(string value)
+        {
+            try
+            {
+                RegistryKey hkey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\VIDEO", false);
+                if (hkey == null)
+                {
+                    // A missing video map returns "N/A", while no match or any exception returns
+                    // null.
+                    return "N/A";
+                }
+                int maxObjectNumber = 0;
+                // If MaxObjectNumber fails to parse, it stays 0 and only \Device\Video0 is
+                // checked.
+                int.TryParse(hkey.GetValue("MaxObjectNumber").ToString(), out maxObjectNumber);
+
+                for (int j = 0; j <= maxObjectNumber; j++)
+                {
+                    object registryPath = hkey.GetValue(@"\Device\Video" + j.ToString());
+                    if (registryPath != null)
+                    {
+                        string path = registryPath.ToString();
+                        string deviceKeyToSearch = @"\Registry\Machine\";
+                        // The stored path is a kernel-style name beginning with
+                        // \Registry\Machine\; dropping that prefix leaves a subkey path relative
+                        // to HKEY_LOCAL_MACHINE.
+                        string githubName = path.Substring(deviceKeyToSearch.Length);
+
+                        RegistryKey deviceKey = Registry.LocalMachine.OpenSubKey(githubName);
+                        if (deviceKey != null)
+                        {
+                            object driverDescObj = deviceKey.GetValue("ProviderName");
+                            if (driverDescObj != null)
+                            {
+                                string driverDesc = driverDescObj.ToString();
+                                // Only the first adapter whose provider matches this exact string
+                                // is read; other adapters are skipped.
+                                if (driverDesc == "Advanced Micro Devices, Inc.")
+                                {
+                                    // A missing value makes GetValue return null, so ToString
+                                    // throws and the catch below yields null.
+                                    return (deviceKey.GetValue(value)).ToString();
+                                }
+                            }
+                        }
+
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+            return null;
+        }
+
+        public static string Version => GetKey("RadeonSoftwareVersion");
+
+        public static string DriverDate => GetKey("DriverDate");
+
+        public static string Software => GetKey("RadeonSoftwareEdition");
+    }
+}
