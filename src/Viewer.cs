@@ -953,9 +953,8 @@ namespace openglex
 
             try
             {
-                // This alternate path is the gldatabase.xml under ApplicationDataPath, and it is
-                // used by the Vulkan lookup as well.
-                string alt = GetGLExtensionsFilenameAlt();
+                // The alternate path is the vkdatabase.xml under ApplicationDataPath.
+                string alt = ApplicationDataPath + "\\" + szNominal;
                 if (File.Exists(alt) && useInternal == false)
                 {
                     // The alternate copy wins only if it is newer than the nominal file and parses

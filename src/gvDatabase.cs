@@ -420,13 +420,13 @@ public class gvDatabase : oevDatabase
 	         for (int i=2;i<split.Length;i++)
 	              szResult+="_"+split[i];
 
-		if(GetAttribute("glview","ext[@name=\""+szResult+"\"]")!=null)
+		if(SelectSingleNode("glview/extensions/ext[@name=\""+szResult+"\"]")!=null)
         if(szResult!=szCurrent)
             {
 			XmlAttribute xAlias=xExt.Attributes["alias"];
 			if(xAlias==null)
 			{
-				xAlias=CreateAttribute("alias","","");
+				xAlias=m_Document.CreateAttribute("alias");
 				xExt.Attributes.Append(xAlias);
 			}
 			// An alias already present is never overwritten.
@@ -448,9 +448,7 @@ public class gvDatabase : oevDatabase
 
 			ext.Attributes.Append(name);
 
-			// This overload appends under the root, not under the extensions section that the
-			// Extensions property reads.
-			m_Document.SelectSingleNode("glview").AppendChild(ext);
+			m_Document.SelectSingleNode("glview/extensions").AppendChild(ext);
 
 			return true;
 		}
