@@ -8,7 +8,7 @@ namespace openglex
 {
     public class oevDatabase
     {
-        public string ROOT_NAME = "glview";
+        public const string ROOT_NAME = "glview";
         public string FilePath;
 
 

@@ -6,10 +6,12 @@ namespace AMD
 
     class Radeon
     {
+        const string Provider = "Advanced Micro Devices, Inc.";
+
         /// <summary>
-        /// Private method to get Registry key.
+        /// Reads a value of the first display adapter whose ProviderName is provider.
         /// </summary>
-        private static string GetKey(string value)
+        internal static string GetKey(string provider, string value)
         {
             try
             {
@@ -46,7 +48,7 @@ namespace AMD
                                 string driverDesc = driverDescObj.ToString();
                                 // Only the first adapter whose provider matches this exact string
                                 // is read; other adapters are skipped.
-                                if (driverDesc == "Advanced Micro Devices, Inc.")
+                                if (driverDesc == provider)
                                 {
                                     // A missing value makes GetValue return null, so ToString
                                     // throws and the catch below yields null.
@@ -65,10 +67,10 @@ namespace AMD
             return null;
         }
 
-        public static string Version => GetKey("RadeonSoftwareVersion");
+        public static string Version => GetKey(Provider, "RadeonSoftwareVersion");
 
-        public static string DriverDate => GetKey("DriverDate");
+        public static string DriverDate => GetKey(Provider, "DriverDate");
 
-        public static string Software => GetKey("RadeonSoftwareEdition");
+        public static string Software => GetKey(Provider, "RadeonSoftwareEdition");
     }
 }
