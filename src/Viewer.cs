@@ -278,9 +278,9 @@ namespace openglex
         {
             get
             {
-                // Uses the last scanned device; the Vulkan version below uses the first. A
-                // non-null but empty Devices list throws here, because index -1 is read.
-                if (Devices != null)
+                // Uses the last scanned device; the Vulkan version below uses the first. An empty
+                // Devices list reads as "..." too.
+                if (Devices != null && Devices.Count > 0)
                 {
                     return Devices[Devices.Count - 1].m_GLRenderer;
                 }
@@ -291,7 +291,7 @@ namespace openglex
         {
             get
             {
-                if (Devices != null)
+                if (Devices != null && Devices.Count > 0)
                 {
                     return GetShortName(Devices[Devices.Count - 1].m_GLRenderer);
                 }
@@ -302,7 +302,7 @@ namespace openglex
         {
             get
             {
-                if (Devices != null)
+                if (Devices != null && Devices.Count > 0)
                 {
                     return Devices[Devices.Count - 1].m_GLVersion;
                 }
@@ -313,7 +313,7 @@ namespace openglex
         {
             get
             {
-                if (Devices != null)
+                if (Devices != null && Devices.Count > 0)
                 {
                     return Devices[Devices.Count - 1].m_GLVendor;
                 }
@@ -324,7 +324,7 @@ namespace openglex
         {
             get
             {
-                if (Devices != null)
+                if (Devices != null && Devices.Count > 0)
                 {
                     return Devices[Devices.Count - 1].m_GLCoreVersion;
                 }
@@ -335,7 +335,7 @@ namespace openglex
         {
             get
             {
-                if (Devices != null)
+                if (Devices != null && Devices.Count > 0)
                 {
                     return Devices[0].m_VulkanVersion;
                 }

@@ -53,6 +53,9 @@ namespace openglex.Tests
             viewer.Scan();
             Assert.Contains("Error: Extensions database not found.", controller.Calls);
             Assert.Empty(viewer.Devices);
+            Assert.Equal("...", viewer.m_GLRenderer);
+            Assert.Equal("...", viewer.m_Vendor);
+            Assert.Equal("...", viewer.m_VulkanVersion);
         }
 
         [Fact]
