@@ -47,9 +47,8 @@ namespace openglex
             }
             set
             {
-                // The setter needs the attribute to exist already; on a missing one, GetAttribute
-                // returns null and the assignment throws.
-                GetAttribute(ROOT_NAME, "version").Value = value.ToString();
+                // The attribute is created when the file lacks it.
+                (GetAttribute(ROOT_NAME, "version") ?? CreateAttribute(ROOT_NAME, "version")).Value = value.ToString();
             }
         }
         public DateTime LastTimeUpdated
@@ -76,7 +75,7 @@ namespace openglex
             }
             set
             {
-                GetAttribute(ROOT_NAME, "last-updated").Value = value.ToString();
+                (GetAttribute(ROOT_NAME, "last-updated") ?? CreateAttribute(ROOT_NAME, "last-updated")).Value = value.ToString();
             }
         }
 

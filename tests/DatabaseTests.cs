@@ -113,6 +113,12 @@ namespace openglex.Tests
             Assert.Equal(0, db.Version);
             Assert.Equal(DateTime.FromOADate(0), db.LastTimeUpdated);
             Assert.Equal(File.GetLastWriteTime(path), db.LastTimeUpdated);
+
+            db = new gvDatabase(path);
+            db.Version = 2;
+            db.LastTimeUpdated = t;
+            Assert.Equal(2, db.Version);
+            Assert.Equal(t, db.LastTimeUpdated);
         }
 
         [Fact]
