@@ -465,8 +465,8 @@ public class gvDatabase : oevDatabase
 		}
 
 		root = m_Document.SelectSingleNode("glview/renderers");
-		// Lookup is by name attribute using the device id when given, otherwise the display name.
-		XmlNodeList nList=root.SelectNodes("renderer[@name=\"" + (szDeviceId!=null?szDeviceId:value) + "\"]");
+		// Lookup is by id attribute when a device id is given, otherwise by the display name.
+		XmlNodeList nList=root.SelectNodes(szDeviceId!=null ? "renderer[@id=\"" + szDeviceId + "\"]" : "renderer[@name=\"" + value + "\"]");
 		
 		//seek for previous summary record for this driver build
 		bool newVersion=false;
