@@ -181,7 +181,7 @@ public class gvDatabase : oevDatabase
 			}
 			else//per renderer highest driver number
 
-				mRendererToVersion[renderer.id]=version.CompareTo(mRendererToVersion[renderer.id])>0?version:mRendererToVersion[renderer.id];
+				mRendererToVersion[renderer.id]=CompareVersions(version,mRendererToVersion[renderer.id])>0?version:mRendererToVersion[renderer.id];
 
 			hashRenderers[renderer.id]=renderer;
 			if(!mVendorToRenderers.ContainsKey(renderer.vendor))
@@ -578,10 +578,25 @@ public class gvDatabase : oevDatabase
 		if (l.Count == 0)
 			return "";
 
-		// Ordinal sort, so the newest is the lexically largest version string, not the numerically
-		// largest; empty string when no renderer has that name.
-		l.Sort();
+		// Numeric sort of the version parts, so 10.x is above 9.x; empty string when no renderer
+		// has that name.
+		l.Sort(CompareVersions);
 		return l[l.Count-1];
+	}
+
+	/// <summary>
+	/// Compares two versions part by part, split at dots and spaces: numerically where both parts
+	/// are numbers, else ordinally.
+	/// </summary>
+	private static int CompareVersions(string a,string b)
+	{
+		string[] x=a.Split('.',' '), y=b.Split('.',' ');
+		for (int i=0;i<Math.Min(x.Length,y.Length);i++)
+		{
+			int c=int.TryParse(x[i],out int n) && int.TryParse(y[i],out int m) ? n.CompareTo(m) : string.CompareOrdinal(x[i],y[i]);
+			if(c!=0) return c;
+		}
+		return x.Length.CompareTo(y.Length);
 	}
 
 public string GetInnerXml(){ return m_Document.InnerXml;}

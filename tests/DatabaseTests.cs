@@ -67,6 +67,7 @@ namespace openglex.Tests
             Assert.Equal("1", db.AddRenderer("Radeon RX 580", null, "ATI Technologies Inc.", "4.6.1", "Windows", now));
             Assert.Null(db.AddRenderer("Radeon RX 580", null, "ATI Technologies Inc.", "4.6.1", "Windows", now));
             Assert.Equal("2", db.AddRenderer("Radeon RX 580", null, "ATI Technologies Inc.", "4.6.10", "Windows", now));
+            Assert.Equal("3", db.AddRenderer("Radeon RX 580", null, "ATI Technologies Inc.", "4.6.9", "Windows", now));
             Assert.Equal("dev7", db.AddRenderer("GeForce", "dev7", "NVIDIA Corporation", "4.6", "Windows", now));
             Assert.Null(db.AddRenderer("GeForce", "dev7", "NVIDIA Corporation", "4.6", "Windows", now));
             Assert.Equal("4.6.10", db.GetHighestDriver("Radeon RX 580"));
