@@ -15,7 +15,7 @@ namespace AMD
         {
             try
             {
-                RegistryKey hkey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\VIDEO", false);
+                using RegistryKey hkey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\VIDEO", false);
                 if (hkey == null)
                 {
                     // A missing video map returns "N/A", while no match or any exception returns
@@ -39,7 +39,7 @@ namespace AMD
                         // to HKEY_LOCAL_MACHINE.
                         string githubName = path.Substring(deviceKeyToSearch.Length);
 
-                        RegistryKey deviceKey = Registry.LocalMachine.OpenSubKey(githubName);
+                        using RegistryKey deviceKey = Registry.LocalMachine.OpenSubKey(githubName);
                         if (deviceKey != null)
                         {
                             object driverDescObj = deviceKey.GetValue("ProviderName");
