@@ -622,8 +622,8 @@ namespace openglex
 
         /// <summary>
         /// Marks matching items recursively and expands every ancestor of a match. An empty or null
-        /// pattern clears the marks. The return value reports matches at this level only, although
-        /// the recursion uses it to expand parents.
+        /// pattern clears the marks. The return value reports a match at this level or below, which
+        /// the recursion uses to expand parents.
         /// </summary>
         public bool SearchPattern(ObservableCollection<gvTreeViewItem> list, string value)
         {
@@ -648,6 +648,7 @@ namespace openglex
                 if (SearchPattern(item.Nodes, value) == true)
                 {
                     item.IsNodeExpanded = true;
+                    flag = true;
                 }
             }
             return flag;

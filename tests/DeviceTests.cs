@@ -31,7 +31,7 @@ namespace openglex.Tests
             gvTreeViewItem version45 = tree[0].Nodes[1];
             Assert.False(version45.IsNodeExpanded);
 
-            Assert.False(viewer.SearchPattern(tree, "clip_control"));
+            Assert.True(viewer.SearchPattern(tree, "clip_control"));
             Assert.True(version45.Nodes[0].IsImportant);
             Assert.True(version45.IsNodeExpanded);
             Assert.False(tree[0].Nodes[0].Nodes[0].IsImportant);
