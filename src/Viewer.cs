@@ -1192,8 +1192,8 @@ namespace openglex
             return true;
         }
         /// <summary>
-        /// The update feed is queried once per Viewer. When Query fails, Updates stays set, so
-        /// later calls skip the query and read from it anyway.
+        /// The update feed is queried once per Viewer. When Query fails, Updates is cleared, so a
+        /// later call queries again.
         /// </summary>
         public bool CheckForUpdates()
         {
@@ -1207,6 +1207,7 @@ namespace openglex
                 catch (Exception e)
                 {
                     viewController.LogError(e.Message);
+                    Updates = null;
                     return false;
                 }
             }
