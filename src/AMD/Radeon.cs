@@ -33,22 +33,22 @@ namespace AMD
                     if (registryPath != null)
                     {
                         string path = registryPath.ToString();
-                        string deviceKeyToSearch = @"\Registry\Machine\";
+                        string machineKeyPrefix = @"\Registry\Machine\";
                         // The stored path is a kernel-style name beginning with
                         // \Registry\Machine\; dropping that prefix leaves a subkey path relative
                         // to HKEY_LOCAL_MACHINE.
-                        string githubName = path.Substring(deviceKeyToSearch.Length);
+                        string subKeyPath = path.Substring(machineKeyPrefix.Length);
 
-                        using RegistryKey deviceKey = Registry.LocalMachine.OpenSubKey(githubName);
+                        using RegistryKey deviceKey = Registry.LocalMachine.OpenSubKey(subKeyPath);
                         if (deviceKey != null)
                         {
-                            object driverDescObj = deviceKey.GetValue("ProviderName");
-                            if (driverDescObj != null)
+                            object providerNameObj = deviceKey.GetValue("ProviderName");
+                            if (providerNameObj != null)
                             {
-                                string driverDesc = driverDescObj.ToString();
+                                string providerName = providerNameObj.ToString();
                                 // Only the first adapter whose provider matches this exact string
                                 // is read; other adapters are skipped.
-                                if (driverDesc == provider)
+                                if (providerName == provider)
                                 {
                                     // A missing value makes GetValue return null, so ToString
                                     // throws and the catch below yields null.
