@@ -54,22 +54,22 @@ public class gvDatabase : oevDatabase
 	{
 		// Keyed by extension name, so an extension shared by several selected renderers appears
 		// only once in the result.
-		System.Collections.Generic.Dictionary<string,gvExtension> retVendors=new System.Collections.Generic.Dictionary<string,gvExtension>();
+		System.Collections.Generic.Dictionary<string,gvExtension> retExtensions=new System.Collections.Generic.Dictionary<string,gvExtension>();
 		foreach (gvRenderer item in addedItems)
 		{
 			if (mRendererToExtensions.ContainsKey(item.id))
 			{
 				List<gvExtension>extensions=mRendererToExtensions[item.id];
-				foreach (gvExtension key in extensions)
-					if(MatchPattern(key.name,pattern))
-					     retVendors[key.name]=key;	
+				foreach (gvExtension ext in extensions)
+					if(MatchPattern(ext.name,pattern))
+					     retExtensions[ext.name]=ext;	
 			}
 		}
-		if(retVendors.Values.Count==0)
+		if(retExtensions.Values.Count==0)
 		{
 			Console.WriteLine("");
 		}
-		return new System.Collections.Generic.List<gvExtension>(retVendors.Values).OrderBy(p => p.name); ;
+		return new System.Collections.Generic.List<gvExtension>(retExtensions.Values).OrderBy(p => p.name); ;
 	}
 
 
@@ -290,7 +290,7 @@ public class gvDatabase : oevDatabase
 		if (!System.IO.File.Exists(FilePath))
 		{
 
-			XmlElement root = m_Document.CreateElement("glview");
+			XmlElement root = m_Document.CreateElement(ROOT_NAME);
 			XmlAttribute version=m_Document.CreateAttribute("version");
 			XmlAttribute last_updated = m_Document.CreateAttribute("last-updated");
 
@@ -389,9 +389,9 @@ public class gvDatabase : oevDatabase
 		  List<gvRenderer> retRenderers=new List<gvRenderer>();
 		foreach (XmlNode n in this.SelectNodes("glview/renderers/renderer"))
 		{
-			gvRenderer ext=new gvRenderer(this,n);
-			if(MatchOs(ext.os)&&MatchPattern(ext.name,this.FilterExpression))
-				retRenderers.Add(ext);
+			gvRenderer renderer=new gvRenderer(this,n);
+			if(MatchOs(renderer.os)&&MatchPattern(renderer.name,this.FilterExpression))
+				retRenderers.Add(renderer);
 		}
 		return retRenderers.OrderBy(p => p.name);
 		}
@@ -457,7 +457,7 @@ public class gvDatabase : oevDatabase
 	
 	public string AddRenderer(string value,string szDeviceId,string szVendor,string szVersion,string szOS,DateTime t)
 	{
-		XmlNode root = m_Document.SelectSingleNode("glview");
+		XmlNode root = m_Document.SelectSingleNode(ROOT_NAME);
 		if (root.SelectSingleNode("renderers") == null)
 		{
 			XmlElement  renderers= m_Document.CreateElement("renderers");
@@ -502,7 +502,7 @@ public class gvDatabase : oevDatabase
 		  vendor.Value = szVendor;
 		  version.Value = szVersion;
 		  os.Value = szOS;
-		  id.Value = szDeviceId.ToString();
+		  id.Value = szDeviceId;
 
 
 
@@ -520,7 +520,7 @@ public class gvDatabase : oevDatabase
 	}
 	public void AddExtension(string value, string rendererId, DateTime t)
 	{
-		XmlNode root = m_Document.SelectSingleNode("glview");
+		XmlNode root = m_Document.SelectSingleNode(ROOT_NAME);
 		 
 		if (root.SelectSingleNode("extensions") == null)
 		{
@@ -528,38 +528,38 @@ public class gvDatabase : oevDatabase
 			root.AppendChild(extensions);
 		}
 		root = m_Document.SelectSingleNode("glview/extensions");
-		XmlNode renderers = root.SelectSingleNode("ext[@name=\"" + value + "\"]");
+		XmlNode ext = root.SelectSingleNode("ext[@name=\"" + value + "\"]");
 		
-		if (renderers == null)
+		if (ext == null)
 		{
 
 
-			 renderers = m_Document.CreateElement("ext");
+			 ext = m_Document.CreateElement("ext");
 
 			XmlAttribute name = m_Document.CreateAttribute("name");
 			name.Value = value;
-			renderers.Attributes.Append(name);
+			ext.Attributes.Append(name);
 				
 
-			root.AppendChild(renderers);
+			root.AppendChild(ext);
 		}
 
 			// A renderer is referenced at most once per extension; repeated calls are no-ops.
-			XmlNode renderer = renderers.SelectSingleNode("ref[@id=\"" + rendererId + "\"]");
+			XmlNode renderer = ext.SelectSingleNode("ref[@id=\"" + rendererId + "\"]");
 		if (renderer != null)
 			return;
 		else
 		{
 
 
-			XmlAttribute version=m_Document.CreateAttribute("id");
-			version.Value=rendererId;
+			XmlAttribute id=m_Document.CreateAttribute("id");
+			id.Value=rendererId;
 		   renderer= m_Document.CreateElement("ref");
 
 
-			renderer.Attributes.Append(version);
+			renderer.Attributes.Append(id);
 
-			renderers.AppendChild(renderer);
+			ext.AppendChild(renderer);
 		}
 	}
 
