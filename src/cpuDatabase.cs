@@ -79,40 +79,40 @@ namespace openglex
                 processor.Attributes.Append(Id);
 
 
-                XmlAttribute id_Name = m_Document.CreateAttribute("Name");
-                id_Name.Value = Name;
-                processor.Attributes.Append(id_Name);
+                XmlAttribute attribute = m_Document.CreateAttribute("Name");
+                attribute.Value = Name;
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("Specification");
-                id_Name.Value = Specification;
-                processor.Attributes.Append(id_Name);
+                attribute = m_Document.CreateAttribute("Specification");
+                attribute.Value = Specification;
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("Model");
+                attribute = m_Document.CreateAttribute("Model");
                 // Written as uppercase hexadecimal to match how cpuReport parses them back, e.g.
                 // 26 becomes "1A".
-                id_Name.Value = Model.ToString("X");
-                processor.Attributes.Append(id_Name);
+                attribute.Value = Model.ToString("X");
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("Family");
-                id_Name.Value = Family.ToString("X");
-                processor.Attributes.Append(id_Name);
+                attribute = m_Document.CreateAttribute("Family");
+                attribute.Value = Family.ToString("X");
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("ExtModel");
-                id_Name.Value = ExtModel.ToString("X");
-                processor.Attributes.Append(id_Name);
+                attribute = m_Document.CreateAttribute("ExtModel");
+                attribute.Value = ExtModel.ToString("X");
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("ExtFamily");
-                id_Name.Value = ExtFamily.ToString("X");
-                processor.Attributes.Append(id_Name);
+                attribute = m_Document.CreateAttribute("ExtFamily");
+                attribute.Value = ExtFamily.ToString("X");
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("Stepping");
-                id_Name.Value = Stepping.ToString("X");
-                processor.Attributes.Append(id_Name);
+                attribute = m_Document.CreateAttribute("Stepping");
+                attribute.Value = Stepping.ToString("X");
+                processor.Attributes.Append(attribute);
 
-                id_Name = m_Document.CreateAttribute("Date");
+                attribute = m_Document.CreateAttribute("Date");
                 // Short date in the current culture, so the text format depends on the machine.
-                id_Name.Value = t.ToShortDateString();
-                processor.Attributes.Append(id_Name);
+                attribute.Value = t.ToShortDateString();
+                processor.Attributes.Append(attribute);
 
 
                 root.AppendChild(processor);
